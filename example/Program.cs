@@ -63,12 +63,11 @@ public static class Program
                 break;
 
             case "land":
-                // The physics' part: the falling block comes down to the stack and touches it.
+                // The physics' part: every block that is free to move touches the stack.
                 foreach (Block block in Object.FindObjectsOfType<Block>())
                 {
                     if (false == block.IsKinematic)
                     {
-                        block.Position = new Vector3(block.Position.x, value, block.Position.z);
                         block.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(new Vector2(block.Position.x, value)));
                     }
                 }
