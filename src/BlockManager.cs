@@ -46,8 +46,8 @@ public class BlockManager : Singleton<BlockManager>
 
     public void offKinematicAll()
     {
-        // Starts at 1, so index 0, the oldest block kept, keeps its kinematic state.
-        for (int i = 1; i < stackedBlocks.Count; ++i)
+        // Every block kept falls, the oldest at index 0 included.
+        for (int i = 0; i < stackedBlocks.Count; ++i)
         {
             stackedBlocks[i].IsKinematic = false;
         }

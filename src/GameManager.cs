@@ -61,7 +61,7 @@ public class GameManager : Singleton<GameManager>
         // Start runs as a coroutine, so the achievement unlocks 5 seconds after launch.
         yield return new WaitForSeconds(5.0f);
 
-        Singleton<GPGS>.Instance.unlockAchievement("ACHIEVEMENT_ID_7");
+        Singleton<GPGS>.Instance.unlockAchievement(GPGSIDs.achievement_welcome);
     }
 
     public void Update()

@@ -55,11 +55,11 @@ public class ScoreManager : Singleton<ScoreManager>
                 switch (combo)
                 {
                     // These fire only at the exact combo values.
-                    case 4: Singleton<GPGS>.Instance.unlockAchievement("ACHIEVEMENT_ID_1"); break;
-                    case 8: Singleton<GPGS>.Instance.unlockAchievement("ACHIEVEMENT_ID_2"); break;
-                    case 16: Singleton<GPGS>.Instance.unlockAchievement("ACHIEVEMENT_ID_3"); break;
-                    case 32: Singleton<GPGS>.Instance.unlockAchievement("ACHIEVEMENT_ID_4"); break;
-                    case 64: Singleton<GPGS>.Instance.unlockAchievement("ACHIEVEMENT_ID_5"); break;
+                    case 4: Singleton<GPGS>.Instance.unlockAchievement(GPGSIDs.achievement_4_combo); break;
+                    case 8: Singleton<GPGS>.Instance.unlockAchievement(GPGSIDs.achievement_8_combo); break;
+                    case 16: Singleton<GPGS>.Instance.unlockAchievement(GPGSIDs.achievement_16_combo); break;
+                    case 32: Singleton<GPGS>.Instance.unlockAchievement(GPGSIDs.achievement_32_combo); break;
+                    case 64: Singleton<GPGS>.Instance.unlockAchievement(GPGSIDs.achievement_64_combo); break;
                 }
 
                 for (int i = 0; i < comboInfos.Length; ++i)
@@ -109,14 +109,14 @@ public class ScoreManager : Singleton<ScoreManager>
             calculateScoreCoroutine = null;
 
             //Google Play Games Services
-            Singleton<GPGS>.Instance.reportScoreToLeaderboard(score, "LEADERBOARD_ID_6");
+            Singleton<GPGS>.Instance.reportScoreToLeaderboard(score, GPGSIDs.leaderboard_ranking);
             // Reports the combo at game end, which is 0 when the last placement was slow.
-            Singleton<GPGS>.Instance.incrementAchievement("ACHIEVEMENT_ID_9", combo);
-            Singleton<GPGS>.Instance.incrementAchievement("ACHIEVEMENT_ID_10", combo);
-            Singleton<GPGS>.Instance.incrementAchievement("ACHIEVEMENT_ID_11", combo);
-            Singleton<GPGS>.Instance.incrementAchievement("ACHIEVEMENT_ID_12", score);
-            Singleton<GPGS>.Instance.incrementAchievement("ACHIEVEMENT_ID_13", score);
-            Singleton<GPGS>.Instance.incrementAchievement("ACHIEVEMENT_ID_14", score);
+            Singleton<GPGS>.Instance.incrementAchievement(GPGSIDs.achievement_250_combo, combo);
+            Singleton<GPGS>.Instance.incrementAchievement(GPGSIDs.achievement_500_combo, combo);
+            Singleton<GPGS>.Instance.incrementAchievement(GPGSIDs.achievement_1000_combo, combo);
+            Singleton<GPGS>.Instance.incrementAchievement(GPGSIDs.achievement_2000_score, score);
+            Singleton<GPGS>.Instance.incrementAchievement(GPGSIDs.achievement_4000_score, score);
+            Singleton<GPGS>.Instance.incrementAchievement(GPGSIDs.achievement_8000_score, score);
 
             // Only a strictly higher score counts as a record. Returns false also when calculation
             // was not running.

@@ -37,6 +37,6 @@ public class GameTests
         Program.command("wait 4.8");
         Assert.DoesNotContain("achievement", log.ToString());
         Program.command("wait 0.4");
-        Assert.Contains("achievement ACHIEVEMENT_ID_7 progress 100", log.ToString());
+        Assert.Contains("achievement " + GPGSIDs.achievement_welcome + " progress 100", log.ToString());
     }
 }
