@@ -112,7 +112,7 @@ public static class Scenes
     /// <summary>
     /// ScoreManager's private ComboInfo entries, from (min, max, score) triples.
     /// </summary>
-    private static Array comboInfos(params int[] ranges)
+    public static Array comboInfos(params int[] ranges)
     {
         Type type = typeof(ScoreManager).GetNestedType("ComboInfo", BindingFlags.NonPublic);
         Array infos = Array.CreateInstance(type, ranges.Length / 3);
@@ -125,7 +125,7 @@ public static class Scenes
         return infos;
     }
 
-    private static T set<T>(T target, params object[] namesAndValues)
+    public static T set<T>(T target, params object[] namesAndValues)
     {
         for (int i = 0; i < namesAndValues.Length; i += 2)
         {

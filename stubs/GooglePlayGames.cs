@@ -45,7 +45,7 @@ namespace GooglePlayGames
                 this.steps[achievementID] = steps + this.steps.GetValueOrDefault(achievementID);
             }
 
-            answer("achievement " + achievementID + " steps " + this.steps.GetValueOrDefault(achievementID), callback);
+            answer("achievement " + achievementID + " +" + steps + " steps, " + this.steps.GetValueOrDefault(achievementID) + " in all", callback);
         }
 
         public void ReportScore(long score, string board, Action<bool> callback)

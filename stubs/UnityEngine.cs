@@ -544,9 +544,9 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Read by the host, which ends the run.
+        /// Read by the host, which ends the run, and cleared by a host that launches again.
         /// </summary>
-        public static bool quitRequested { get; private set; }
+        public static bool quitRequested { get; set; }
 
         public static void Quit()
         {
