@@ -45,7 +45,7 @@ namespace UnityEngine
         {
             Time.deltaTime = seconds * Time.timeScale;
             List<Coroutine> waiting = new List<Coroutine>(coroutines);
-            foreach (MonoBehaviour behaviour in behaviours())
+            foreach (MonoBehaviour behaviour in Object.FindObjectsOfType<MonoBehaviour>())
             {
                 if (behaviour.awoken && false == behaviour.started && behaviour.gameObject.activeInHierarchy)
                 {
@@ -57,7 +57,7 @@ namespace UnityEngine
                 }
             }
 
-            foreach (MonoBehaviour behaviour in behaviours())
+            foreach (MonoBehaviour behaviour in Object.FindObjectsOfType<MonoBehaviour>())
             {
                 if (behaviour.started && behaviour && behaviour.gameObject.activeInHierarchy)
                 {
@@ -82,7 +82,7 @@ namespace UnityEngine
         {
             if (false == loading)
             {
-                foreach (MonoBehaviour behaviour in behaviours())
+                foreach (MonoBehaviour behaviour in Object.FindObjectsOfType<MonoBehaviour>())
                 {
                     if (false == behaviour.awoken && behaviour.gameObject.activeInHierarchy)
                     {
@@ -91,23 +91,6 @@ namespace UnityEngine
                     }
                 }
             }
-        }
-
-        private static List<MonoBehaviour> behaviours()
-        {
-            List<MonoBehaviour> found = new List<MonoBehaviour>();
-            foreach (GameObject gameObject in objects.ToArray())
-            {
-                foreach (Component component in gameObject.components.ToArray())
-                {
-                    if (component is MonoBehaviour behaviour)
-                    {
-                        found.Add(behaviour);
-                    }
-                }
-            }
-
-            return found;
         }
     }
 
