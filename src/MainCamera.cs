@@ -66,10 +66,10 @@ public class MainCamera : Singleton<MainCamera>
         while (t < time)
         {
             t += Time.deltaTime;
-            // Lerps from the current position by a growing fraction, which eases out. Once t
-            // reaches time the fraction is at least 1, so the last frame lands exactly on the
-            // target.
-            transform.position = Vector3.Lerp(transform.position, to, t / time);
+            // Lerps from the current position by a growing fraction, which eases out. A paused
+            // frame (deltaTime 0) lerps by 0, so the camera stands still. Once t reaches time the
+            // fraction is at least 1, so the last frame lands exactly on the target.
+            transform.position = Vector3.Lerp(transform.position, to, 0 < Time.deltaTime ? t / time : 0);
 
             yield return null;
         }
@@ -97,7 +97,7 @@ public class MainCamera : Singleton<MainCamera>
         {
             t += Time.deltaTime;
             // Same easing as _move, applied to the orthographic size.
-            camera.orthographicSize = Mathf.Lerp(camera.orthographicSize, to, t / time);
+            camera.orthographicSize = Mathf.Lerp(camera.orthographicSize, to, 0 < Time.deltaTime ? t / time : 0);
 
             yield return null;
         }

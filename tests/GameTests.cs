@@ -226,18 +226,27 @@ public class GameTests
     }
 
     [Fact]
-    public void pauseStopsTheComboTimerUntilResume()
+    public void pauseStopsTheComboTimerAndTheCameraUntilResume()
     {
         run("tap start");
         placeBlocks(1);
-        run("press 360", "release", "tap pause", "wait 2");
+        run("press 360", "release", "tap pause");
+        float cameraY = CameraTransform.position.y;
+        run("wait 2");
         Assert.True(shown("pausePanel"));
+        Assert.Equal(cameraY, CameraTransform.position.y);
         run("tap resume", "land 2");
         Assert.Equal("1 Combo", text("combo"));
+        Assert.True(cameraY < CameraTransform.position.y);
 
         run("press 360", "release", "wait 1", "land 4");
         Assert.Equal("+1", text("increment"));
         Assert.Equal("4", text("score"));
+
+        run("fall", "tap pause");
+        float size = Camera.main.orthographicSize;
+        run("wait 1");
+        Assert.Equal(size, Camera.main.orthographicSize);
     }
 
     [Fact]
