@@ -49,7 +49,7 @@ public class GameManager : Singleton<GameManager>
         animatorBackgroundQuad.Play("Background Color Change", 0, UnityEngine.Random.Range(0.0f, 1.0f));
 
         // Defaults to 1, so a fresh install counts as a first run.
-        isFirstRun = PlayerPrefs.GetInt("Is First Run", 1) == 1 ? true : false;
+        isFirstRun = PlayerPrefs.GetInt("Is First Run", 1) == 1;
     }
 
     public IEnumerator Start()

@@ -182,7 +182,7 @@ public class SoundManager : Singleton<SoundManager>
         get
         {
             // Any stored value other than 1 reads as unmuted.
-            return 1 == PlayerPrefs.GetInt(PlayerPrefsKeyMute, Unmuted) ? true : false;
+            return Muted == PlayerPrefs.GetInt(PlayerPrefsKeyMute, Unmuted);
         }
 
         set
