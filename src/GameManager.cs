@@ -265,7 +265,7 @@ public class GameManager : Singleton<GameManager>
                     }
                     else
                     {
-                        Singleton<GameManager>.Instance.initBlockChangeCount();
+                        initBlockChangeCount();
                     }
                 }
             }
